@@ -1,0 +1,34 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Animations;
+using Xamarin.Essentials;
+
+namespace ContactsFix
+{
+    /// <summary>
+    /// Класс .Сообщение об ошибках
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class InfoErrors: Rg.Plugins.Popup.Pages.PopupPage
+    {
+        /// <summary>
+        /// Конструктор класса
+        /// </summary>
+        public InfoErrors()
+        {
+            // Builds the animated card and translated error labels from the XAML.
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Переопределение кнопки "Назад"
+        /// </summary>
+        /// <returns></returns>
+        protected override bool OnBackButtonPressed()
+        {
+            // False reports the press as unhandled, so the default back behaviour still runs.
+            return false;
+        }
+
+    }
+}
