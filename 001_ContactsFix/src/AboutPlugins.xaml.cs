@@ -1,5 +1,5 @@
 using ContactsFix.Helpers;
-using ContactsFix.Xamarin.Droid.HelperClasses;
+using ContactsFix.Resources;
 using Plugin.Multilingual;
 using System;
 using Xamarin.Essentials;
@@ -21,12 +21,12 @@ namespace ContactsFix
         public AboutPlugins(string PluginKindle) 
         {
             InitializeComponent();
-            Title = AppResources.AboutDetail;
+            Title = AppResources.About;
 
             if (PluginKindle.Length > 0)
             {
                 // The plugin name is matched without regard to case.
-                var pkObj = MainAppFunctions.AppPlugins.Find((x) => x.PluginName.ToLower().Equals(PluginKindle.ToLower()));
+                var pkObj = App.MainAppFunctions.AppPlugins.Find((x) => x.PluginName.ToLower().Equals(PluginKindle.ToLower()));
                 // These lines append to the label text set in the layout, so that text acts as a
                 // caption prefix.
                 PluginName.Text += pkObj.PluginName;
@@ -38,7 +38,7 @@ namespace ContactsFix
                 // On Android, a tap passes the lowercased link text to the app's plugin messaging
                 // instead of opening a browser. On other platforms, the label text is opened as a
                 // URI.
-                EventHandler mf = Device.RuntimePlatform == Device.Android ? new EventHandler((s, ea) => MainAppFunctions.OpenAndBroadcastPluginMessages((s as Label).Text.ToLower(), true)) : new EventHandler((s, e) => Launcher.OpenAsync(new Uri((s as Label).Text)));
+                EventHandler mf = Device.RuntimePlatform == Device.Android ? new EventHandler((s, ea) => App.MainAppFunctions.OpenAndBroadcastPluginMessages((s as Label).Text.ToLower(), true)) : new EventHandler((s, e) => Launcher.OpenAsync(new Uri((s as Label).Text)));
                 sender2.Tapped += mf; 
                 PluginLink.GestureRecognizers.Add(sender2);
 

@@ -144,6 +144,11 @@ namespace ContactsFix
 
         Task<int> AnalyzeNoPhone ()
         {
+            App.MainAppFunctions.AddressBook.ForEach (x =>
+            {
+                if (!x.Numbers.Any ())
+                    x.ErrorNoNumber = true;
+            });
             return Task.FromResult (0);
         }
         /// <summary>
@@ -226,7 +231,7 @@ namespace ContactsFix
             return;
         }
 
-        private async void ListView_ItemTapped (object sender, ItemTappedEventArgs e)
+        private async void ListView_ItemTapped (object sender, EventArgs e)
         {
             var page = new ContactInfoPage ();
             // ClickedCommandParameter is bound to the contact's Id in the card template.

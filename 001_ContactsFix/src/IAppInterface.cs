@@ -29,5 +29,9 @@ namespace ContactsFix
         void EditContact(string id, string lookup);
 
         void ShowToast(string content, int time);
+
+        List<AppPlugin> AppPlugins { get; }
+
+        void OpenAndBroadcastPluginMessages(string link, bool broadcast);
     }
 }

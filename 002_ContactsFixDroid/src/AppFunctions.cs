@@ -286,6 +286,31 @@ namespace ContactsFix.Droid
 		}
 
 		/// <summary>
+		/// The plugins the app is built with, each version read from its loaded assembly.
+		/// </summary>
+		public List<AppPlugin> AppPlugins { get; } = new List<AppPlugin> {
+			LoadedPlugin(typeof(Rg.Plugins.Popup.Popup), "https://www.nuget.org/packages/Rg.Plugins.Popup"),
+			LoadedPlugin(typeof(Plugin.Multilingual.CrossMultilingual), "https://www.nuget.org/packages/Plugin.Multilingual"),
+			LoadedPlugin(typeof(Xamarin.Essentials.Launcher), "https://www.nuget.org/packages/Xamarin.Essentials"),
+			LoadedPlugin(typeof(XamarinBackgroundKit.Android.BackgroundKit), "https://www.nuget.org/packages/Xamarin.Forms.BackgroundKit")
+		};
+
+		static AppPlugin LoadedPlugin(Type type, string url) {
+			var assembly = type.Assembly.GetName();
+			return new AppPlugin { PluginName = assembly.Name, PluginVersion = assembly.Version.ToString(), PluginUrl = url };
+		}
+
+		/// <summary>
+		/// Opens the link; with broadcast, the same intent also goes to the other apps as a broadcast.
+		/// </summary>
+		public void OpenAndBroadcastPluginMessages(string link, bool broadcast) {
+			Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(link));
+			activity.StartActivity(intent);
+			if (broadcast)
+				activity.SendBroadcast(intent);
+		}
+
+		/// <summary>
 		/// time below 2 gives a short toast, anything else a long one.
 		/// </summary>
 		public void ShowToast(string content, int time) {

@@ -9,11 +9,8 @@ using ContactsFix.Resources;
 namespace ContactsFix.Helpers
 {
     [ContentProperty("Text")]
-    public class TranslateExtension : IMarkupExtension
+    public partial class TranslateExtension : IMarkupExtension
     {
-        private const string ResourceId = "ContactsFix.AppResources";
-
-
         private static readonly Lazy<ResourceManager> resmgr = new Lazy<ResourceManager>(() =>
         AppResources.ResourceManager);
 
