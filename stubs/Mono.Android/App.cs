@@ -43,19 +43,13 @@ namespace Android.App
 
 		public override Context ApplicationContext => Application;
 
-		public bool IsFinishing { get; private set; }
-
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
 		public virtual void OnBackPressed() => Finish();
 
-		public void Finish()
-		{
-			IsFinishing = true;
-			PhoneLink.Closed?.Invoke(this);
-		}
+		public void Finish() => PhoneLink.Closed?.Invoke(this);
 	}
 }
 

@@ -15,14 +15,13 @@ namespace Android.OS
 		readonly List<(TimeSpan due, long order, Action work)> queue = new List<(TimeSpan, long, Action)>();
 		readonly Stopwatch clock = Stopwatch.StartNew();
 		readonly Thread thread = Thread.CurrentThread;
+		// Awaits on the main thread come back through this context.
+		readonly SynchronizationContext context;
 		long posted;
 
-		Looper() => SynchronizationContext = new MainThreadContext(this);
+		Looper() => context = new MainThreadContext(this);
 
 		public static Looper MainLooper { get; private set; }
-
-		/// <summary>The context that awaits on the main thread come back through.</summary>
-		public SynchronizationContext SynchronizationContext { get; }
 
 		/// <summary>Makes the calling thread the main thread, with an empty queue.</summary>
 		public static Looper PrepareMainLooper() => MainLooper = new Looper();
@@ -46,7 +45,7 @@ namespace Android.OS
 		public void RunUntilSettled(TimeSpan quiet, TimeSpan bound, Action<Exception> crashed)
 		{
 			var previous = SynchronizationContext.Current;
-			SynchronizationContext.SetSynchronizationContext(SynchronizationContext);
+			SynchronizationContext.SetSynchronizationContext(context);
 			try
 			{
 				var end = clock.Elapsed + bound;

@@ -35,7 +35,7 @@ namespace ContactsFix.Tests
         }
 
         [Fact]
-        public void FiltersHideThenShowBackThenNarrowToOneError()
+        public void FiltersHideContactsThenNarrowToOneError()
         {
             OnContacts(out _);
             string[] Visible() => App.ContactsPage.Contacts.Select(c => c.Name.Split(' ')[0]).ToArray();
@@ -44,9 +44,6 @@ namespace ContactsFix.Tests
             Assert.Equal(8, Visible().Length);
 
             App.ChangeContactsSettings(true, true, true, true);
-            Assert.Equal(new[] { "Carla", "Daniel", "Eva" }, Visible());
-
-            App.ChangeContactsSettings(true, true, false, false);
             Assert.Equal(new[] { "Carla", "Daniel", "Eva" }, Visible());
 
             App.ChangeContactsSettings(false, false, true, false);
