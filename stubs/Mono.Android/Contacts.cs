@@ -148,8 +148,9 @@ namespace Android.Provider
 
 		internal static Android.Database.ICursor Query(string uri, string[] projection, string selection, string[] selectionArgs)
 		{
-			if (!uri.StartsWith(ContactsContract.Authority) || !tables.TryGetValue(uri.Substring(ContactsContract.Authority.Length), out var rows))
+			if (!uri.StartsWith(ContactsContract.Authority) || !tables.TryGetValue(uri.Substring(ContactsContract.Authority.Length), out var table))
 				return null;
+			var rows = table;
 			if (selection != null)
 			{
 				var match = ColumnEqualsArgument.Match(selection);
@@ -157,7 +158,7 @@ namespace Android.Provider
 					throw new ArgumentException("the provider takes selections of the form 'column = ?': " + selection);
 				rows = rows.Where(r => r.GetValueOrDefault(match.Groups[1].Value) == selectionArgs[0]).ToList();
 			}
-			var columns = projection ?? tables[uri.Substring(ContactsContract.Authority.Length)].SelectMany(r => r.Keys).Distinct().ToArray();
+			var columns = projection ?? table.SelectMany(r => r.Keys).Distinct().ToArray();
 			return new Cursor(columns, rows.Select(r => columns.Select(c => r.GetValueOrDefault(c)).ToArray()).ToList());
 		}
 

@@ -70,13 +70,12 @@ namespace Phone
 					var cell = Find<SwitchCell>(Screen(), c => c.Text, text);
 					return cell == null ? $"no switch shows \"{text}\"\n" : Run(() => cell.On = !cell.On);
 				case "menu":
-					var menu = ShownPages(Xamarin.Forms.Application.Current.MainPage).OfType<MasterDetailPage>().FirstOrDefault();
+					var menu = MenuPage();
 					return menu == null ? "this page has no menu\n" : Run(() => menu.IsPresented = !menu.IsPresented);
 				case "back":
 					// An open side menu takes the press before the activity, as Android's drawer does.
-					var openMenu = PopupNavigation.PopupStack.Count > 0 ? null
-						: ShownPages(Xamarin.Forms.Application.Current.MainPage).OfType<MasterDetailPage>().FirstOrDefault(m => m.IsPresented);
-					return Run(openMenu != null ? () => openMenu.IsPresented = false : activity.OnBackPressed);
+					var shownMenu = MenuPage();
+					return Run(PopupNavigation.PopupStack.Count == 0 && shownMenu?.IsPresented == true ? () => shownMenu.IsPresented = false : activity.OnBackPressed);
 				case "allow":
 				case "deny":
 					return PhoneLink.PermissionDialog == null ? "no dialog is showing\n" : Run(() => PhoneLink.AnswerPermissionDialog(command == "allow"));
@@ -121,7 +120,10 @@ namespace Phone
 			return text;
 		}
 
-		/// <summary>The pages on the screen: the app's page and the pages it shows, the open menu, then the popups.</summary>
+		static MasterDetailPage MenuPage() =>
+			ShownPages(Xamarin.Forms.Application.Current.MainPage).OfType<MasterDetailPage>().FirstOrDefault();
+
+		/// <summary>The pages on the screen under the popups: the app's page and the pages it shows, with the open menu.</summary>
 		static IEnumerable<Page> ShownPages(Page page)
 		{
 			if (page == null)
