@@ -59,6 +59,8 @@ namespace Phone
 			var space = line.IndexOf(' ');
 			var command = space < 0 ? line : line.Substring(0, space);
 			var text = space < 0 ? "" : line.Substring(space + 1).Trim();
+			if (command == "launch")
+				return Closed ? Launch() : "the app is already running\n";
 			if (Closed)
 				return "the app is closed\n";
 			switch (command)
@@ -80,7 +82,7 @@ namespace Phone
 				case "deny":
 					return PhoneLink.PermissionDialog == null ? "no dialog is showing\n" : Run(() => PhoneLink.AnswerPermissionDialog(command == "allow"));
 				default:
-					return $"unknown line \"{line}\": tap TEXT, toggle TEXT, menu, back, allow, deny, quit\n";
+					return $"unknown line \"{line}\": tap TEXT, toggle TEXT, menu, back, allow, deny, launch, quit\n";
 			}
 		}
 

@@ -1,5 +1,5 @@
 // The phone program: starts the app's launcher activity with an address book, then takes typed
-// lines (tap, toggle, menu, back, allow, deny, quit) and prints the screen after each.
+// lines (tap, toggle, menu, back, allow, deny, launch, quit) and prints the screen after each.
 using System;
 using System.IO;
 
@@ -12,14 +12,12 @@ namespace Phone
 			var contacts = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "contacts.json");
 			var handset = new Handset(contacts);
 			Console.Write(handset.Launch());
-			Console.WriteLine("lines: tap TEXT, toggle TEXT, menu, back, allow, deny, quit");
+			Console.WriteLine("lines: tap TEXT, toggle TEXT, menu, back, allow, deny, launch, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 			{
 				if (line.Trim().Length > 0)
 					Console.Write(handset.Send(line.Trim()));
-				if (handset.Closed)
-					break;
 			}
 		}
 	}

@@ -79,7 +79,7 @@ namespace ContactsFix.Tests
             var phone = OnContacts(out _);
             phone.Send("back");
 
-            phone.Launch();
+            phone.Send("launch");
             var screen = phone.Send("tap " + Begin);
 
             Assert.IsType<ContactsPage>(Application.Current.MainPage);
