@@ -20,6 +20,8 @@ namespace Phone
 	{
 		static readonly TimeSpan Quiet = TimeSpan.FromSeconds(2);
 		static readonly TimeSpan Bound = TimeSpan.FromSeconds(30);
+		/// <summary>The lines that the phone program takes, as its start hint and the answer to an unknown line name them.</summary>
+		public const string Lines = "tap TEXT, toggle TEXT, menu, back, allow, deny, launch, quit";
 
 		readonly StringBuilder output = new StringBuilder();
 		Activity activity;
@@ -82,7 +84,7 @@ namespace Phone
 				case "deny":
 					return PhoneLink.PermissionDialog == null ? "no dialog is showing\n" : Run(() => PhoneLink.AnswerPermissionDialog(command == "allow"));
 				default:
-					return $"unknown line \"{line}\": tap TEXT, toggle TEXT, menu, back, allow, deny, launch, quit\n";
+					return $"unknown line \"{line}\": {Lines}\n";
 			}
 		}
 

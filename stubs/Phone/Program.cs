@@ -12,7 +12,7 @@ namespace Phone
 			var contacts = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "contacts.json");
 			var handset = new Handset(contacts);
 			Console.Write(handset.Launch());
-			Console.WriteLine("lines: tap TEXT, toggle TEXT, menu, back, allow, deny, launch, quit");
+			Console.WriteLine("lines: " + Handset.Lines);
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 			{
