@@ -74,9 +74,9 @@ namespace ContactsFix
             // Contacts now refers to the address book list itself.
             Contacts = App.MainAppFunctions.AddressBook;
             OnPropertyChanged (nameof (Contacts));
-            // Captured by both tasks below; the progress loop stops once the reading task writes a
-            // nonzero value here.
-            int totalPhoneNumbers = 0;
+            // Captured by both tasks below; the progress loop stops once the reading task writes its
+            // count here, zero included.
+            int totalPhoneNumbers = -1;
             Task.Factory.StartNew (async () =>
             {
                 totalPhoneNumbers = await App.MainAppFunctions.ReadPhoneNumbers ();
@@ -84,8 +84,8 @@ namespace ContactsFix
                 Device.BeginInvokeOnMainThread (() => AnalyzeContacts ());
             });
 
-            // Polls every 500 ms, showing App.ProgressValue, until the reading task stores a
-            // nonzero count in totalPhoneNumbers; then the label shows only the total.
+            // Polls every 500 ms, showing App.ProgressValue, until the reading task stores its
+            // count in totalPhoneNumbers; then the label shows only the total.
             Task.Factory.StartNew (async () =>
             {
                 do
@@ -93,7 +93,7 @@ namespace ContactsFix
                     Device.BeginInvokeOnMainThread (() =>
                    Step2Count.Text = Step2Text + " ( " + App.ProgressValue + " / " + total.ToString () + " )");
                     await Task.Delay (500);
-                } while (totalPhoneNumbers == 0);
+                } while (totalPhoneNumbers == -1);
                 Device.BeginInvokeOnMainThread (() => Step2Count.Text = Step2Text + " ( " + total.ToString () + " )");
             });
         }

@@ -24,7 +24,7 @@ namespace ContactsFix
             UpdatePermissions();
         }
 
-        public void UpdatePermissions()
+        public async void UpdatePermissions()
         {
             // Starts true, and each missing permission clears it. Contacts is the only permission
             // checked here.
@@ -44,7 +44,7 @@ namespace ContactsFix
             {
                 // Uses the _Permission21 key, which is also the text of the contact row's label.
                 NextButton.Text = TranslateExtension.ProvideValue("_Permission21");
-                Task.Delay(200);
+                await Task.Delay(200);
                 Application.Current.MainPage = new ContactsPage();
             }
             else

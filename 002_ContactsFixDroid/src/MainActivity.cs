@@ -56,8 +56,7 @@ namespace ContactsFix.Droid
 		public override void OnBackPressed() {
 			// An open popup takes the back press first; the activity handles it only when the
 			// popup plugin does not.
-			if (!Popup.SendBackPressed(base.OnBackPressed))
-				base.OnBackPressed();
+			Popup.SendBackPressed(base.OnBackPressed);
         }
 	}
 }

@@ -20,14 +20,17 @@ namespace Rg.Plugins.Popup
 
 		/// <summary>
 		/// Gives the back press to the top popup; unless it handles the press itself, it closes.
-		/// True when a popup took the press; false with none open, and then the activity's own
-		/// handler (<paramref name="backPressedHandler"/>) is the caller's to run.
+		/// True when a popup took the press; false with none open, after the activity's own
+		/// handler (<paramref name="backPressedHandler"/>) has run.
 		/// </summary>
 		public static bool SendBackPressed(Action backPressedHandler = null)
 		{
 			var top = PopupNavigation.PopupStack.LastOrDefault();
 			if (top == null)
+			{
+				backPressedHandler?.Invoke();
 				return false;
+			}
 			if (!top.SendBackButtonPressed())
 				PopupNavigation.Pop(top);
 			return true;
