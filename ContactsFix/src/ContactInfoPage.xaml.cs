@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using ContactsFix.Helpers;
+using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
@@ -14,25 +15,25 @@ namespace ContactsFix
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactInfoPage : PopupPage
     {
-        private ContactDetail _ci;
+        private ContactDetail _contactInfo;
 
         public ContactDetail ContactInfo
         {
-            get => _ci;
+            get => _contactInfo;
             set
             {
-                _ci = value;
+                _contactInfo = value;
                 // The XAML binds through ContactInfo paths, so the page becomes its own binding
                 // context once a contact is set.
                 BindingContext = this;
                 ContactLoading.IsVisible = false;
                 // Value must not be null. No e-mails, or an address missing or under 5 characters,
                 // hides that section.
-                if (_ci.Emails.Count == 0)
+                if (_contactInfo.Emails.Count == 0)
                 {
                     GridEmails.IsVisible = false;
                 }
-                if (_ci.Address == null || _ci.Address.Address == null || _ci.Address.Address.Length < 5)
+                if (_contactInfo.Address == null || _contactInfo.Address.Address == null || _contactInfo.Address.Address.Length < 5)
                 {
                     GridAddress.IsVisible = false;
                 }
@@ -54,14 +55,14 @@ namespace ContactsFix
         {
             App.MainAppFunctions.EditContact(ContactInfo.BaseContact.Id, ContactInfo.Lookup);
             // Closes every open popup, including any errors page pushed over this one.
-            Rg.Plugins.Popup.Extensions.NavigationExtension.PopAllPopupAsync(this.Navigation);
+            Navigation.PopAllPopupAsync();
             
         }
 
         async private void MaterialCard_Clicked(object sender, EventArgs e)
         {
-            InfoErrors menu = new InfoErrors();
-            await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(this.Navigation, menu);
+            InfoErrors errorsPopup = new InfoErrors();
+            await Navigation.PushPopupAsync(errorsPopup);
         }
     }
 }
