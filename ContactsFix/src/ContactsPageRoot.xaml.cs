@@ -58,8 +58,7 @@ namespace ContactsFix
                 {
                     // THIS DELAY IS CAUSING ON THE ANDROID STABILITY(App crashes) because of shared media queries crash, DONT REMOVE IT!!!!
                     await Task.Delay (500);
-                    var s = await App.MainAppFunctions.LoadContacts ();
-                    var totalContacts = s;
+                    var totalContacts = await App.MainAppFunctions.LoadContacts ();
                     Device.BeginInvokeOnMainThread (() => ReadContacts (totalContacts));
                 });
             }
@@ -107,8 +106,7 @@ namespace ContactsFix
             BindingContext = null;
             Task.Factory.StartNew (async () =>
             {
-                var numbers = 0;
-                numbers = await AnalyzeNoPhone ();
+                var numbers = await AnalyzeNoPhone ();
                 numbers = numbers + await AnalyzeDoubleEntry ();
                 Device.BeginInvokeOnMainThread (() =>
                  {

@@ -22,10 +22,10 @@ namespace ContactsFix
         /// </summary>
         private async void ButtonAbout_Clicked(object sender, EventArgs e)
         {
-            InfoAbout inputPopup = new InfoAbout();
+            InfoAbout aboutPopup = new InfoAbout();
             // Shows the popup above this page, animated, rather than as a page on the navigation
             // stack.
-            await Navigation.PushPopupAsync(inputPopup, true);
+            await Navigation.PushPopupAsync(aboutPopup, true);
         }
     }
 }
