@@ -85,19 +85,19 @@ namespace ContactsFix.Droid
 			AddressBook.Clear();
 			Contact newContact;
 			try {
-				using (var phones = cr.Query(uri, projection, null, null, null)) {
+				using (var cursor = cr.Query(uri, projection, null, null, null)) {
 					// A null cursor or an empty table leaves the list empty and total 0.
-					if (phones != null && phones.MoveToFirst()) {
+					if (cursor != null && cursor.MoveToFirst()) {
 						do {
 							total++;
 							newContact = new Contact {
-								Id = phones.GetString(phones.GetColumnIndex(projection[0])),
-								Name = phones.GetString(phones.GetColumnIndex(projection[1])),
-								Thumb = phones.GetString(phones.GetColumnIndex(projection[2]))
+								Id = cursor.GetString(cursor.GetColumnIndex(projection[0])),
+								Name = cursor.GetString(cursor.GetColumnIndex(projection[1])),
+								Thumb = cursor.GetString(cursor.GetColumnIndex(projection[2]))
 							};
 							AddressBook.Add(newContact);
 						}
-						while (phones.MoveToNext());
+						while (cursor.MoveToNext());
 					}
 					// Ordinal-culture comparison by name; a contact with a null display name makes
 					// x.Name.CompareTo throw, which the catch below swallows.
@@ -122,7 +122,6 @@ namespace ContactsFix.Droid
 			// Email's Data1 is the same column name as Phone's number column, which is why it
 			// works against the phone table.
 			string[] projection = new string[] { ContactsContract.CommonDataKinds.Email.InterfaceConsts.Data1 };
-			string[] projection_type = new string[] { ContactsContract.CommonDataKinds.Email.InterfaceConsts.Data1 };
 			Android.Net.Uri uri = ContactsContract.CommonDataKinds.Phone.ContentUri;
 			AddressBook.ForEach(x => { 
 				// One query per contact; no null check on the cursor here, unlike LoadContacts.
@@ -130,8 +129,8 @@ namespace ContactsFix.Droid
 				App.ProgressValue++;
 				while (cursorP.MoveToNext()) {
 					total++;
-					string name = cursorP.GetString(cursorP.GetColumnIndex(projection[0]));
-					x.Numbers.Add(name);
+					string number = cursorP.GetString(cursorP.GetColumnIndex(projection[0]));
+					x.Numbers.Add(number);
 				}
 				cursorP.Close();
 			});
@@ -164,7 +163,6 @@ namespace ContactsFix.Droid
 					// the other tables.
 					if (cursorC.MoveToFirst()) {
 						int columnsNumber = cursorC.ColumnCount;
-						Bundle extras = cursorC.Extras;
 
 						// Read all the columns
 						var columns = new Dictionary<string, string>(columnsNumber);
@@ -254,11 +252,6 @@ namespace ContactsFix.Droid
 					// Each postal row overwrites the same Address, so only the last row's fields
 					// remain.
 					while (cursorC.MoveToNext()) {
-						int columnsNumber = cursorC.ColumnCount;
-						var columns = new Dictionary<string, string>(columnsNumber);
-						for (int i = 0; i < columnsNumber; i++) {
-							columns[cursorC.GetColumnName(i)] = cursorC.GetString(i);
-						}
 						// Get postal contacts
 						result.Address.City = cursorC.GetString(cursorC.GetColumnIndex(ContactsContract.CommonDataKinds.StructuredPostal.City));
 						result.Address.Country = cursorC.GetString(cursorC.GetColumnIndex(ContactsContract.CommonDataKinds.StructuredPostal.Country));

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using Android.OS;
 using Android.Provider;
 
 namespace Android.Net
@@ -28,7 +27,6 @@ namespace Android.Database
 	public interface ICursor : IDisposable
 	{
 		int ColumnCount { get; }
-		Bundle Extras { get; }
 		bool MoveToFirst();
 		bool MoveToNext();
 		int GetColumnIndex(string columnName);
@@ -178,7 +176,6 @@ namespace Android.Provider
 			}
 
 			public int ColumnCount => columns.Length;
-			public Bundle Extras { get; } = new Bundle();
 
 			public bool MoveToFirst() => Move(0);
 			public bool MoveToNext() => Move(position + 1);
