@@ -6,13 +6,13 @@ using Xamarin.Essentials;
 namespace ContactsFix
 {
     /// <summary>
-    /// Класс .Сообщение об ошибках
+    /// The popup that explains the number errors.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InfoErrors: Rg.Plugins.Popup.Pages.PopupPage
     {
         /// <summary>
-        /// Конструктор класса
+        /// Creates the popup.
         /// </summary>
         public InfoErrors()
         {
@@ -21,7 +21,7 @@ namespace ContactsFix
         }
 
         /// <summary>
-        /// Переопределение кнопки "Назад"
+        /// Handles the back button.
         /// </summary>
         /// <returns></returns>
         protected override bool OnBackButtonPressed()

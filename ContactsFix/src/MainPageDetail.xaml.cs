@@ -46,7 +46,7 @@ namespace ContactsFix
             // after it.
             if (clicks++ > 5)
             {
-                // Zavedení do en
+                // Switch to English
                 AppResources.Culture = new CultureInfo("en");
                 CrossMultilingual.Current.CurrentCultureInfo = new CultureInfo("en");
 
